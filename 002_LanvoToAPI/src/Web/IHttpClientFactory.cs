@@ -1,0 +1,13 @@
+using LanvoTo.API.Common;
+using System.Net.Http;
+
+namespace LanvoTo.API.Web
+{
+    /// <summary>
+    /// Builds an HttpClient configured per request's parameters.
+    /// </summary>
+    public interface IHttpClientFactory
+    {
+        HttpClient CreateClient(WebRequestParameters parameters);
+    }
+}
