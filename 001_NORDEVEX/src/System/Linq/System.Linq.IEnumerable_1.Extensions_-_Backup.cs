@@ -24,6 +24,34 @@ namespace System.Linq {
         {
             return enumerable != null && enumerable.Any();
         }
+
+        /// <summary>
+        /// Ensures that a sequence is neither null nor empty.
+        /// </summary>
+        /// <param name="enumerable">Sequence to check.</param>
+        /// <param name="parameterName">Name of parameter being checked - will be used in thrown exception.</param>
+        /// <exception cref="ArgumentNullException">Thrown when the sequence is null.</exception>
+        /// <exception cref="ArgumentException">Thrown when the sequence has no elements.</exception>
+        public static void ThrowIfNullOrNone<T>(this IEnumerable<T> enumerable, string parameterName)
+        {
+            enumerable.ThrowIfNull(parameterName);
+            enumerable.ThrowIf(e => !e.Any(), parameterName, "Sequence must contain at least one element");
+        }
+
+        /// <summary>
+        /// Ensures that no element of a sequence matches a predicate.
+        /// </summary>
+        /// <param name="enumerable">Sequence to check.</param>
+        /// <param name="predicate">Condition that no element may meet.</param>
+        /// <param name="parameterName">Name of parameter being checked - will be used in thrown exception.</param>
+        /// <param name="message">Message to include in thrown exception.</param>
+        /// <exception cref="ArgumentException">Thrown when an element matches the predicate.</exception>
+        public static void ThrowIfAny<T>(this IEnumerable<T> enumerable, Func<T, bool> predicate, string parameterName, string message = null)
+        {
+            enumerable.ThrowIfNull(parameterName);
+            predicate.ThrowIfNull("predicate");
+            enumerable.ThrowIf(e => e.Any(predicate), parameterName, message);
+        }
         #endregion
     }
 }
