@@ -734,7 +734,7 @@ namespace LanvoTo.API
 			{
 				// A stored string that fails to parse is treated as missing and yields
 				// defaultValue.
-				return APITypes.FromString<T>(sval, inflate: true);
+				return APITypes.FromString<T>(sval, throwOnError: true);
 			}
 			catch (Exception)
 			{

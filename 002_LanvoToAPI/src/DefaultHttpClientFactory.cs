@@ -1,4 +1,5 @@
 using System.Net.Http;
+using LanvoTo.API.Web;
 
 namespace LanvoTo.API
 {

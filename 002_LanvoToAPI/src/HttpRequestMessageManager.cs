@@ -5,6 +5,7 @@ using System.Net.Http;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.Threading.Tasks;
+using LanvoTo.API.Web;
 
 namespace LanvoTo.API {
 	/// <summary>

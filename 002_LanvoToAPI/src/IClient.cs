@@ -1,7 +1,3 @@
-using NORDEVEX.Core.Collections.Lists;
-using NORDEVEX.Core.Collections.Properties;
-using NORDEVEX.Core.Collections.Sets;
-using NORDEVEX.Core.Collections.Specialised;
 using LanvoTo.API.Web;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,5 @@
 using NORDEVEX;
+using System;
 using System.Threading.Tasks;
 
 namespace LanvoTo.API {

@@ -1,4 +1,3 @@
-using LanvoTo.API.Properties;
 using LanvoTo.API.Web;
 using System;
 using System.ComponentModel;

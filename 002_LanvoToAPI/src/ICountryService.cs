@@ -1,6 +1,3 @@
-using NORDEVEX.Core.Collections.Lists;
-using NORDEVEX.Core.Collections.Sets;
-using LanvoTo.API.Common;
 using LanvoTo.API.Data;
 using System.Collections.Generic;
 using System.Threading.Tasks;

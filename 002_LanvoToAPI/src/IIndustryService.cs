@@ -1,5 +1,3 @@
-using NORDEVEX.Core.Collections.Lists;
-using NORDEVEX.Core.Collections.Sets;
 using LanvoTo.API.Data;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -91,7 +91,7 @@ namespace LanvoTo.API
 			// StackTrace is null for an exception that was never thrown.
 			if (ex.StackTrace.IsNotWhitespaceOrNull ())
 			{
-				foreach (var s in ex.StackTrace.Split ("\r\n".ToCharArray (), StringSplitOptions.RemoveEmptyEntries).Select (s => s.Trim ()).Where (s => s.IsNotWhitespaceOrEmpty ()))
+				foreach (var s in ex.StackTrace.Split ("\r\n".ToCharArray (), StringSplitOptions.RemoveEmptyEntries).Select (s => s.Trim ()).Where (s => s.IsNotWhitespaceOrNull ()))
 					LogError ("\t{0}", s);
 			}
 		}

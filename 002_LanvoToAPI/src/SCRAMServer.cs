@@ -4,6 +4,7 @@ namespace LanvoTo.API
     using System.Threading.Tasks;
     using System.Net.Http;
     using NORDEVEX.Authentication;
+    using LanvoTo.API.Web;
 
     /// <summary>
     /// Provides a <see cref="SCRAMServer"/> object that facilitates client authentication.

@@ -1,7 +1,9 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace LanvoTo.API
 {
+	[DataContract(Namespace = GlobalConstants.WEB_NAMESPACE)]
 	public class UserToken
 	{
 		/// <summary>
@@ -21,8 +23,11 @@ namespace LanvoTo.API
 			IssuedUtc = issuedUtc;
 		}
 
+		[DataMember]
 		public string UserName { get; private set; }
+		[DataMember]
 		public string Token { get; private set; }
+		[DataMember]
 		public DateTime IssuedUtc { get; private set; }
 	}
 }

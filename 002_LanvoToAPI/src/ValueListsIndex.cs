@@ -32,6 +32,24 @@ namespace LanvoTo.API
 				set;
 			}
 
+			/// <summary>
+			/// DataContractSerializer passes over overriding properties, so these two carry the
+			/// entry's data members, in the order Name, List.
+			/// </summary>
+			[DataMember(Name="Name", Order=1)]
+			private string SerializedKey
+			{
+				get { return Key; }
+				set { Key = value; }
+			}
+
+			[DataMember(Name="List", Order=2)]
+			private ValueList SerializedValue
+			{
+				get { return Value; }
+				set { Value = value; }
+			}
+
 			public static implicit operator KeyValuePair<string, ValueList>(KVP source)
 			{
 				source.ThrowIfNull ("source");

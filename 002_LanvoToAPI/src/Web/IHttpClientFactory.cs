@@ -1,4 +1,3 @@
-using LanvoTo.API.Common;
 using System.Net.Http;
 
 namespace LanvoTo.API.Web
