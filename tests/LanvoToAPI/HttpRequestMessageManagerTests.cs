@@ -34,7 +34,7 @@ namespace Tests.LanvoToAPI
 
         public HttpRequestMessageManagerTests()
         {
-            var factory = Substitute.For<IHttpClientFactory>();
+            var factory = Substitute.For<LanvoTo.API.Web.IHttpClientFactory>();
             factory.CreateClient(Arg.Any<WebRequestParameters>()).Returns(_ => new HttpClient(new StatusHandler()));
             Manager = new HttpRequestMessageManager(Log, factory);
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using NORDEVEX;
 using NORDEVEX.Authentication;
+using NSubstitute;
 using Xunit;
 
 namespace Tests.NORDEVEX
@@ -40,6 +41,33 @@ namespace Tests.NORDEVEX
             Assert.Equal(texts.Count, texts.Distinct().Count());
             Assert.DoesNotContain(texts, t => t.StartsWith("(Unknown"));
             Assert.Equal("(Unknown SCRAMError: 99)", new SCRAMException((SCRAMError)99).Message);
+        }
+
+        [Fact]
+        public void SCRAMClient_RejectsAServerThatBreaksTheProtocol()
+        {
+            var client = new SCRAMClient(new RFC2898PasswordGenerator(), "SCRAM-SHA-256", 4096);
+            var server = Substitute.For<ISCRAMServer>();
+            string clientFirst = null;
+            Func<string, string> serverFirst = tail => "r=" + clientFirst.Substring(clientFirst.IndexOf(",r=") + 3) + tail;
+            server.AcceptClientFirst(Arg.Do<string>(m => clientFirst = m)).Returns(ci => serverFirst("x,s=c2FsdA==,i=2048"));
+
+            Assert.StartsWith("The server's iteration count (2048)", Assert.Throws<SCRAMException>(() => client.Authenticate(server, "a,b=c", "password")).Message);
+            Assert.StartsWith("n,,n=a=2Cb=3Dc,r=", clientFirst);
+
+            server.AcceptClientFirst(Arg.Any<string>()).Returns("r=other,s=c2FsdA==,i=4096");
+            Assert.StartsWith("The server's nonce", Assert.Throws<SCRAMException>(() => client.Authenticate(server, "user", "password")).Message);
+
+            server.AcceptClientFirst(Arg.Any<string>()).Returns(ci => serverFirst("x,i=4096"));
+            Assert.Equal("Invalid encoding", Assert.Throws<SCRAMException>(() => client.Authenticate(server, "user", "password")).Message);
+
+            server.AcceptClientFirst(Arg.Any<string>()).Returns(ci => serverFirst("x,s=c2FsdA==,i=4096"));
+            server.AcceptClientFinal(Arg.Any<string>()).Returns("v=c2lnbmF0dXJl");
+            Assert.Equal("Invalid proof", Assert.Throws<SCRAMException>(() => client.Authenticate(server, "user", "password")).Message);
+            server.Received().AcceptClientFinal(Arg.Is<string>(m => m.StartsWith("c=biws,r=") && m.Contains(",p=")));
+
+            server.AcceptClientFinal(Arg.Any<string>()).Returns("e=no-such-error");
+            Assert.Equal("Other error", Assert.Throws<SCRAMException>(() => client.Authenticate(server, "user", "password")).Message);
         }
 
         [Fact]
