@@ -61,6 +61,10 @@ namespace Tests.LanvoToAPI
             Assert.Equal(4096, read.UserPassword.Iterations);
             Assert.Equal(new byte[] { 1, 2, 255 }, read.UserPassword.Stretched);
             Assert.Equal(checkedAt, read.LastVersionCheck);
+            // A stored value that fails to parse gives the caller's default.
+            settings.SetLocal("Unparsable", "<Location");
+            Assert.Equal("XYZ", read.GetLocal("Unparsable", new Location { Country = "XYZ" }).Country);
+            settings.SetLocal<string>("Unparsable", null);
 
             settings.SessionID = null;
             settings.UserToken = null;
