@@ -543,8 +543,8 @@ namespace LanvoTo.API
 				{
 					var offset = new DateTimeOffset(value.Value);
 					SetLocal<DateTimeOffset>("LastVersionCheck", offset);
-					OnPropertyChanged();
 				}
+				OnPropertyChanged();
 			}
 		}
 

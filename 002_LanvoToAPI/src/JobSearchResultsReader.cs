@@ -102,8 +102,9 @@ namespace LanvoTo.API
 		}
 
 		/// <summary>
-		/// Lazy makes sure each page is searched at most once, and later callers share the same
-		/// task. The page number i is 1-based, while the map stores the 0-based index.
+		/// Lazy makes sure each page is searched at most once while its search succeeds, and later
+		/// callers share the same task; a failed search is replaced, so the next read searches again.
+		/// The page number i is 1-based, while the map stores the 0-based index.
 		/// </summary>
 		Lazy<Task<JobSearchResults>> GetLazyPageTask(int i)
 		{
@@ -112,7 +113,16 @@ namespace LanvoTo.API
 				{
 					var search = Search.Clone();
 					search.Page = i;
-					var page = await SearchService.Search(search);
+					JobSearchResults page;
+					try
+					{
+						page = await SearchService.Search(search);
+					}
+					catch
+					{
+						PageTasks[i - 1] = GetLazyPageTask(i);
+						throw;
+					}
 					if (page.JobIDs != null && page.JobIDs.Count > 0)
 					{
 						foreach (var id in page.JobIDs)

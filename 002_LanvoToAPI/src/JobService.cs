@@ -116,7 +116,18 @@ namespace LanvoTo.API
             }
 
             // Wait for all tasks in returnTasks to complete
-            var retVal = new JobCollection(await Task.WhenAll(returnTasks));
+            JobCollection retVal;
+            try
+            {
+                retVal = new JobCollection(await Task.WhenAll(returnTasks));
+            }
+            catch
+            {
+                // A failed fetch is not kept, so a later request for its IDs asks the client again.
+                foreach (var newJob in newJobTasks.Where(t => t.Item1.IsFaulted || t.Item1.IsCanceled))
+                    _cache.TryRemove(newJob.Item2, out cachedJob);
+                throw;
+            }
 
             // Listeners hear of new jobs only after every requested task has completed.
             if (newJobTasks.Count != 0)

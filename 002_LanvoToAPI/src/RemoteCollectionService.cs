@@ -14,8 +14,8 @@ namespace LanvoTo.API
     public abstract class RemoteCollectionService<TKey, T, TCollection>: IRemoteCollectionService<TCollection>
         where TCollection: List<T>
     {
-        private readonly Lazy<Task<TCollection>> _collection;
-        private readonly Lazy<Task<Dictionary<TKey, T>>> _index;
+        private Lazy<Task<TCollection>> _collection;
+        private Lazy<Task<Dictionary<TKey, T>>> _index;
 
         /// <summary>
         /// Initialises a new <see cref="RemoteCollectionService{TKey, T, TCollection}"/> object.
@@ -28,8 +28,23 @@ namespace LanvoTo.API
             client.ThrowIfNull( "client" );
 
             // Both are built on first use, so the collection is loaded once and only when needed.
-            _collection = new Lazy<Task<TCollection>>( () => cache != null ? cache.GetObject<TCollection>( LoadAll ) : LoadAll( client ) );
+            _collection = new Lazy<Task<TCollection>>( () => Load( client, cache ) );
             _index = new Lazy<Task<Dictionary<TKey, T>>>( BuildIndex );
+        }
+
+        private async Task<TCollection> Load( IClient client, IWebServiceObjectCache cache )
+        {
+            try
+            {
+                return await ( cache != null ? cache.GetObject<TCollection>( LoadAll ) : LoadAll( client ) );
+            }
+            catch
+            {
+                // A failed load is not kept, so the next call loads the collection again.
+                _collection = new Lazy<Task<TCollection>>( () => Load( client, cache ) );
+                _index = new Lazy<Task<Dictionary<TKey, T>>>( BuildIndex );
+                throw;
+            }
         }
 
         /// <summary>
@@ -51,7 +66,7 @@ namespace LanvoTo.API
         }
 
         /// <summary>
-        /// Gets the whole collection, loaded once.
+        /// Gets the whole collection, loaded once it loads without failing.
         /// </summary>
         public Task<TCollection> GetUnderlyingCollection()
         {

@@ -87,9 +87,10 @@ namespace LanvoTo.API
             // Read once so the checks and the returned value use the same stored password.
             StoredPassword userPassword = Settings.UserPassword;
 
-            // Reuse skips the costly key stretching. It only happens when the user name matches
-            // exactly (ordinal, case-sensitive) and the iteration count equals the one requested.
-            if( userPassword != null && userPassword.UserName.Equals( userName ) && userPassword.Iterations == iterations)
+            // Reuse skips the costly key stretching. It only happens when no password is entered,
+            // the user name matches exactly (ordinal, case-sensitive) and the iteration count
+            // equals the one requested.
+            if( clearPassword == null && userPassword != null && userPassword.UserName.Equals( userName ) && userPassword.Iterations == iterations)
                 return userPassword.Stretched;
 
             return base.GenerateSaltedPassword( userName, clearPassword, salt, iterations );

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using LanvoTo.API;
 using NSubstitute;
@@ -30,6 +31,17 @@ namespace Tests.LanvoToAPI
             // The key comparer is the default one, so IDs are matched case-sensitively.
             Assert.Null(await service.GetCurrency("usd"));
             await client.Received(1).GetCurrencies();
+        }
+
+        [Fact]
+        public async Task AFailedLoad_IsLoadedAgain()
+        {
+            var client = Substitute.For<IClient>();
+            client.GetCurrencies().Returns(Task.FromException<CurrencyCollection>(new HttpRequestException()), Task.FromResult(Currencies()));
+            var service = new CurrencyService(client);
+
+            await Assert.ThrowsAsync<HttpRequestException>(() => service.GetCurrency("EUR"));
+            Assert.Equal("EUR", (await service.GetCurrency("EUR")).ID);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using LanvoTo.API;
 using NSubstitute;
@@ -45,6 +46,19 @@ namespace Tests.LanvoToAPI
             await Assert.ThrowsAsync<ArgumentNullException>(() => service.GetJobs(null));
             await Assert.ThrowsAsync<ArgumentException>(() => service.GetJobs(new string[0]));
             await Assert.ThrowsAsync<ArgumentException>(() => service.GetJobs(new[] { "J0", " " }));
+        }
+
+        [Fact]
+        public async Task AFailedFetch_IsAskedForAgain()
+        {
+            var service = new JobService(Client);
+            var calls = 0;
+            Client.GetJobs(Arg.Any<IEnumerable<string>>()).Returns(ci => ++calls == 1
+                ? Task.FromException<JobCollection>(new HttpRequestException())
+                : Task.FromResult(new JobCollection(ci.Arg<IEnumerable<string>>().Select(id => Jobs[id]))));
+
+            await Assert.ThrowsAsync<HttpRequestException>(() => service.GetJob("J1"));
+            Assert.Same(Jobs["J1"], await service.GetJob("J1"));
         }
 
         [Fact]
@@ -95,6 +109,26 @@ namespace Tests.LanvoToAPI
             await Client.Received(1).GetJobs(Arg.Is<IEnumerable<string>>(ids => ids.SequenceEqual(pages[0])));
             await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() => reader.GetAt(5));
             await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() => reader.GetIDAt(-1));
+        }
+
+        [Fact]
+        public async Task JobSearchResultsReader_SearchesAFailedPageAgain()
+        {
+            var searchService = Substitute.For<IJobSearchService>();
+            var failures = 1;
+            searchService.Search(Arg.Any<JobSearch>()).Returns(ci =>
+            {
+                var page = ci.Arg<JobSearch>().Page ?? 1;
+                if (page == 2 && failures-- > 0)
+                    return Task.FromException<JobSearchResults>(new HttpRequestException());
+                var ids = new IDCollection();
+                ids.Add("J" + page);
+                return Task.FromResult(new JobSearchResults { JobCount = 2, PageSize = 1, PageCount = 2, JobIDs = ids });
+            });
+            var reader = await JobSearchResultsReader.Create(new JobSearch(), searchService, new JobService(Client));
+
+            await Assert.ThrowsAsync<HttpRequestException>(() => reader.GetIDAt(1));
+            Assert.Equal("J2", await reader.GetIDAt(1));
         }
     }
 }

@@ -67,6 +67,7 @@ namespace Tests.LanvoToAPI
 
                 client.Authenticate(Server, "ann", "secret");
                 Assert.Equal("ann", Settings.UserPassword.UserName);
+                Assert.Equal("Invalid proof", Assert.Throws<SCRAMException>(() => client.Authenticate(Server, "ann", "wrong")).Message);
                 client.Authenticate(Server, "ann", null);
             }
             finally
