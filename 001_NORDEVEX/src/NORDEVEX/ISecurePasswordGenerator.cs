@@ -36,15 +36,17 @@ namespace NORDEVEX {
         public string MacAlgorithmName
         {
             get { return _macAlgorithmName; }
-            // The name is accepted only if HashAlgorithm.Create succeeds for it. Any exception
-            // from creation is replaced by an ArgumentException for "value".
+            // The name is accepted only if HashAlgorithm.Create makes an HMAC for it; an unknown
+            // name gives null and a plain hash is no HMAC. Any exception from creation is
+            // replaced by an ArgumentException for "value".
             private set
             {
                 value.ThrowIfWhitespaceOrNull("value");
 
                 try
                 {
-                    HashAlgorithm.Create(value);
+                    if (!(HashAlgorithm.Create(value) is HMAC))
+                        throw new CryptographicException();
                 }
                 catch (Exception)
                 {

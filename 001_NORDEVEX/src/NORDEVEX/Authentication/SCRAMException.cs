@@ -11,7 +11,7 @@ namespace NORDEVEX.Authentication
 		/// Gets a <see cref="SCRAMError"/> that represents the reason that the SCRAM authentication failed. 
 		/// If the authentication failure reason isn't known then <see cref="SCRAMError.Other_Error"/> will be set.
 		/// </summary>
-		private SCRAMError ErrorCode { set; get; }
+		public SCRAMError ErrorCode { private set; get; }
 
 		/// <summary>
 		/// Maps each SCRAMError to the text used as the exception message. A value outside the enum
