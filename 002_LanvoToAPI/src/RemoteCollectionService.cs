@@ -27,7 +27,15 @@ namespace LanvoTo.API
         {
             client.ThrowIfNull( "client" );
 
-            // Both are built on first use, so the collection is loaded once and only when needed.
+            PrepareLoad( client, cache );
+        }
+
+        /// <summary>
+        /// Sets up the collection and its index to be built on first use, so the collection is loaded once and only
+        /// when needed.
+        /// </summary>
+        private void PrepareLoad( IClient client, IWebServiceObjectCache cache )
+        {
             _collection = new Lazy<Task<TCollection>>( () => Load( client, cache ) );
             _index = new Lazy<Task<Dictionary<TKey, T>>>( BuildIndex );
         }
@@ -41,8 +49,7 @@ namespace LanvoTo.API
             catch
             {
                 // A failed load is not kept, so the next call loads the collection again.
-                _collection = new Lazy<Task<TCollection>>( () => Load( client, cache ) );
-                _index = new Lazy<Task<Dictionary<TKey, T>>>( BuildIndex );
+                PrepareLoad( client, cache );
                 throw;
             }
         }
@@ -66,7 +73,7 @@ namespace LanvoTo.API
         }
 
         /// <summary>
-        /// Gets the whole collection, loaded once it loads without failing.
+        /// Gets the whole collection, loaded once; after a failed load the next call loads it again.
         /// </summary>
         public Task<TCollection> GetUnderlyingCollection()
         {
