@@ -5,10 +5,10 @@ using System.Linq;
 
 namespace System.Linq {
 
-    //
-    // Summary:
-    //     Provides a set of static (Shared in Visual Basic) methods for querying objects
-    //     that implement System.Collections.Generic.IEnumerable<T>.
+    /// <summary>
+    /// Provides a set of static methods for querying objects that implement
+    /// <see cref="IEnumerable{T}"/>.
+    /// </summary>
     public static class AMGSysLinqIEnumerable_1Extensions {
         #region Fields
         private static readonly Random _randomiser = new Random();
