@@ -8,14 +8,14 @@ namespace LanvoTo.API
 	/// Serialized as a list of ValueListIndexEntry elements, each holding a Name key and a List
 	/// value.
 	/// </summary>
-	[CollectionDataContract (Name="ValueListsIndex", Namespace="http://schemas.mediavendor.example/jobboard/1.0/Beta", ItemName="ValueList")]
+	[CollectionDataContract (Name="ValueListsIndex", Namespace=GlobalConstants.WEB_NAMESPACE, ItemName="ValueList")]
 	public class ValueListsIndex : DCDictionary<String, ValueList, ValueListsIndex.KVP, ValueListsIndex>
 	{
 		public ValueListsIndex()
 		{
 		}
 
-		[DataContract(Name="ValueListIndexEntry", Namespace="http://schemas.mediavendor.example/jobboard/1.0/Beta")]
+		[DataContract(Name="ValueListIndexEntry", Namespace=GlobalConstants.WEB_NAMESPACE)]
 		public new class KVP : DCDictionary<string, ValueList, ValueListsIndex.KVP, ValueListsIndex>.KVP
 		{
 			[DataMember(Name="Name")]

@@ -15,7 +15,7 @@ namespace System.Net.Http
 			object value;
 			// Returns null when the bag is absent or the key was never set. A value of another
 			// type under this key throws InvalidCastException.
-			return message.Properties == null || !message.Properties.TryGetValue ("JSAPIRequestParameters", out value) ? null : (WebRequestParameters)value; 
+			return message.Properties == null || !message.Properties.TryGetValue (ClientSettings.RequestParametersMessageProperty, out value) ? null : (WebRequestParameters)value; 
 		}
 		
 		public static void SetRequestParameters(this HttpRequestMessage message, WebRequestParameters parameters)
@@ -26,19 +26,19 @@ namespace System.Net.Http
 
 			// Null removes an existing entry. If there is no entry, null is stored, and the getter
 			// reads it back as null.
-			if (parameters == null && message.Properties.ContainsKey ("JSAPIRequestParameters")) {
-				message.Properties.Remove ("JSAPIRequestParameters");
+			if (parameters == null && message.Properties.ContainsKey (ClientSettings.RequestParametersMessageProperty)) {
+				message.Properties.Remove (ClientSettings.RequestParametersMessageProperty);
 				return;
 			}
 
-			message.Properties ["JSAPIRequestParameters"] = parameters;
+			message.Properties [ClientSettings.RequestParametersMessageProperty] = parameters;
 		}		
 
 		public static IClientSettings GetClientSettings(this HttpRequestMessage message)
 		{
 			message.ThrowIfNull ("message");
 			object value;
-			return message.Properties == null || !message.Properties.TryGetValue ("JSAPISettings", out value) ? null : (IClientSettings)value; 
+			return message.Properties == null || !message.Properties.TryGetValue (ClientSettings.ClientSettingMessageProperty, out value) ? null : (IClientSettings)value; 
 		}
 		
 		public static void SetClientSettings(this HttpRequestMessage message, IClientSettings settings)
@@ -47,12 +47,12 @@ namespace System.Net.Http
 			if (message.Properties == null)
 				return;
 
-			if (settings == null && message.Properties.ContainsKey ("JSAPISettings")) {
-				message.Properties.Remove ("JSAPISettings");
+			if (settings == null && message.Properties.ContainsKey (ClientSettings.ClientSettingMessageProperty)) {
+				message.Properties.Remove (ClientSettings.ClientSettingMessageProperty);
 				return;
 			}
 
-			message.Properties ["JSAPISettings"] = settings;
+			message.Properties [ClientSettings.ClientSettingMessageProperty] = settings;
 		}		
 	}
 }

@@ -39,7 +39,7 @@ namespace System.Net.Http
 			object o;
 			// The ID, once found or defaulted, is cached in the request's properties, so later
 			// calls skip header parsing.
-			if (msg.RequestMessage.Properties.TryGetValue ("JSRequestID", out o))
+			if (msg.RequestMessage.Properties.TryGetValue (ClientSettings.RequestIDMessageProperty, out o))
 				return (string)o;
 
 			IEnumerable<string> pragmaValues;
@@ -48,14 +48,14 @@ namespace System.Net.Http
 					var s = value.Split (",;".ToCharArray (), StringSplitOptions.RemoveEmptyEntries).Select (v => v.Trim ()).ToArray ();
 					var found = s.Select (v => v.Split ('=')).Where (v => v.Length == 2).FirstOrDefault (v => v[0].StartsWith ("requestid", StringComparison.OrdinalIgnoreCase));
 					if (found != null) {
-						msg.RequestMessage.Properties ["JSRequestID"] = found[1];
+						msg.RequestMessage.Properties [ClientSettings.RequestIDMessageProperty] = found[1];
 						return found[1];
 					}
 				}
 			}
 
 			// -- We can't find it
-			msg.RequestMessage.Properties ["JSRequestID"] = UnknownRequestID;
+			msg.RequestMessage.Properties [ClientSettings.RequestIDMessageProperty] = UnknownRequestID;
 			return UnknownRequestID;
 		}
 	}
