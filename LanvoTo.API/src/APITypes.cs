@@ -20,7 +20,7 @@ namespace LanvoTo.API
                 objStream.Flush();
                 // Rewind so ReadObject reads what was just written.
                 objStream.Seek(0, SeekOrigin.Begin);
-                return (T)(object)serializer.ReadObject(objStream);
+                return (T)serializer.ReadObject(objStream);
             }
         }
 

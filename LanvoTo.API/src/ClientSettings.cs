@@ -443,7 +443,7 @@ namespace LanvoTo.API
 					_validTokenChars[0x2f] = false; // /
 					_validTokenChars[0x3a] = false; // :
 					_validTokenChars[0x3b] = false; // ;
-					_validTokenChars[60] = false; // <
+					_validTokenChars[0x3c] = false; // <
 					_validTokenChars[0x3d] = false; // =
 					_validTokenChars[0x3e] = false; // >
 					_validTokenChars[0x3f] = false; // ?
@@ -469,7 +469,7 @@ namespace LanvoTo.API
 		{
 			// The range test comes first so that characters above 127 never index past the
 			// 128-entry table.
-			return ((character <= (char)0x7f) && ValidTokenChars[character]);
+			return ((character <= 0x7f) && ValidTokenChars[character]);
 		}
 
 		private static string _deviceSpecificUAVersion;
@@ -636,7 +636,7 @@ namespace LanvoTo.API
 					if (_defaultLocation == null)
 					{
 						var telephony = (Android.Telephony.TelephonyManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.TelephonyService);
-						var country = (string)null;
+						string country = null;
 						if (telephony != null)
 						{
 							// The network country is used only while mobile data is connected and

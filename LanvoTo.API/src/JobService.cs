@@ -187,7 +187,7 @@ namespace LanvoTo.API
 
                             // If the key was successfully removed...
                             // Now we need to check whether it was us that did the job transition
-                            // from the task -> gotten job whose ID will still be in the _cacheItemOrder
+                            // from the task -> gotten job whose ID will still be in the _cacheIDOrder
                             // queue at this point.
                             Task.WaitAll(new[] { jobToRemove.Value });
 
@@ -197,8 +197,6 @@ namespace LanvoTo.API
                             {
                                 jobToRemove.Value.Result.OnJobServiceUnloading();
                             }
-
-                            jobToRemove = null;
 
                             // Now add it to the list of removed IDs that we'll inform listeners about
                             removedNotAlreadyRemovedFromQueue.Add(jobIDToRemove);

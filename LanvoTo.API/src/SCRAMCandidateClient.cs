@@ -22,7 +22,6 @@ namespace LanvoTo.API
         {
             add
             {
-#pragma warning disable 420
                 LoginSuccessfulHandler currentHandler, newHandler;
 
                 // Lock-free add: delegates are immutable, so a combined copy is built and swapped
@@ -48,7 +47,6 @@ namespace LanvoTo.API
                 } while( Interlocked.CompareExchange( ref loginSuccessful,
                                                       newHandler,
                                                       currentHandler ) != currentHandler );
-#pragma warning restore 420
             }
         }
 
@@ -96,7 +94,7 @@ namespace LanvoTo.API
             return base.GenerateSaltedPassword( userName, clearPassword, salt, iterations );
         }
 
-        protected override void OnSuccessfulLogin( NORDEVEX.Authentication.SCRAMCommon.SCRAMState state )
+        protected override void OnSuccessfulLogin( SCRAMCommon.SCRAMState state )
         {
             // Handlers run before the base handling. Each gets a new StoredPassword that a later
             // GenerateSaltedPassword call can match.

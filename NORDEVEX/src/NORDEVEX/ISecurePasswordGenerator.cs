@@ -118,7 +118,7 @@ namespace NORDEVEX {
 
             // A new HMAC is created for each call and disposed afterwards, so calls share no HMAC
             // state.
-            using (HMAC macer = System.Security.Cryptography.HMAC.Create(MacAlgorithmName)) {
+            using (HMAC macer = HMAC.Create(MacAlgorithmName)) {
 
                 // The output length equals the HMAC size in bytes, for example HashSize 256 bits
                 // gives 32 bytes for HMACSHA256. The password and salt are both encoded with the

@@ -54,8 +54,6 @@ namespace NORDEVEX.Authentication {
 				// is taken directly from the string.
 				name = new string(s[i], 1);
 				// Skip the next = char
-				value = null;
-
 				// Moves past the name letter and the '=' to the first character of the value. For
 				// "a=1", i goes from 0 to 2.
 				i += 2;
