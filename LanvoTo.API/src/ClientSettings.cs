@@ -12,7 +12,7 @@ using NORDEVEX;
 namespace LanvoTo.API
 {
 	/// <summary>
-	/// JSAPISettings class.
+	/// Settings for a client of the job board service, with its session state kept in Android preferences.
 	/// </summary>
 	public class ClientSettings : IClientSettings, INotifyPropertyChanged
 	{
@@ -327,7 +327,7 @@ namespace LanvoTo.API
 		/// <summary>
 		/// Clones this instance.
 		/// </summary>
-		/// <returns>IJSAPISettings.</returns>
+		/// <returns>The cloned <see cref="IClientSettings"/>.</returns>
 		public IClientSettings Clone()
 		{
 			// The object initializer reaches the private setters directly, so the checks in the

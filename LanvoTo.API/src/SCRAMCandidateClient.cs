@@ -71,7 +71,7 @@ namespace LanvoTo.API
             Settings = settings;
         }
 
-        #region ScramClient members
+        #region SCRAMClient members
 
         /// <summary>
         /// Generates the Salted Password for the authentication exchange.

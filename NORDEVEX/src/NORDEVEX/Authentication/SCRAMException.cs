@@ -49,7 +49,7 @@ namespace NORDEVEX.Authentication
 			}
 		}
         /// <summary>
-        /// Initializes a new instance of the <see cref="SCRAMException"/> class with specified SCRMAError.
+        /// Initializes a new instance of the <see cref="SCRAMException"/> class with specified SCRAMError.
         /// </summary>
         /// <param name="errorCode"><see cref="SCRAMError"/> to use.</param>
         public SCRAMException(SCRAMError errorCode)
